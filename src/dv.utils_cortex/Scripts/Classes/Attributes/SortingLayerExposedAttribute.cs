@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace UnityToolbag
+{
+    [AddComponentMenu("UnityToolbag/Sorting Layer Exposed")]
+    public class SortingLayerExposed : MonoBehaviour
+    {
+    }
+}
