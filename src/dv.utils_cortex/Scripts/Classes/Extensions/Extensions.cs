@@ -121,8 +121,20 @@ namespace TORRIREX.Utils
             return direction * Vector2.Dot(v, direction);
         }
 
+        /// <summary>
+        /// Draws the vector from position, scaled, with an arrow head at its tip when drawDirection is set
+        /// </summary>
         public static void Draw(this Vector2 v, Vector2 position, Color color, float scale = 1, float duration = 0,bool drawDirection = true)
         {
+            Vector2 tip = position + v * scale;
+            Debug.DrawLine(position, tip, color, duration);
+
+            if (drawDirection)
+            {
+                Vector2 back = v * (-0.2f * scale);
+                Debug.DrawLine(tip, tip + back.Rotate(30), color, duration);
+                Debug.DrawLine(tip, tip + back.Rotate(-30), color, duration);
+            }
         }
 
         public static Vector2 GetIntersectionPointCoordinates(Vector2 A_p1, Vector2 A_p2, Vector2 B_p1, Vector2 B_p2, out bool found)
