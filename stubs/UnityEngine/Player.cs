@@ -33,8 +33,7 @@ namespace UnityStandIn
         public static void Start(string firstScenePath, params Assembly[] assemblies)
         {
             activeScene = new Scene(++lastSceneHandle, firstScenePath);
-            var methods = assemblies.SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters)
-                .SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
+            var methods = assemblies.SelectMany(a => a.GetTypes()).SelectMany(t => t.GetMethods(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly));
             foreach (var method in methods)
             {
                 var load = method.GetCustomAttribute<RuntimeInitializeOnLoadMethodAttribute>();
